@@ -50,6 +50,10 @@ public class GameManager : MonoBehaviour {
 	}
 
 	void initScreenLogger() {
+		if (Config.inst.SCREEN_LOGGER_ENABLED) {
+			AClockworkBerry.ScreenLogger.Instance.ShowLog = false;
+			AClockworkBerry.ScreenLogger.Instance.gameObject.SetActive(false);
+		}
 	}
 
 	// Use this for initialization

@@ -79,7 +79,7 @@ public class Tutorial
         return stepsStatus[stepsKeys.IndexOf(step)];
     }
 
-    public void setStep(string step, bool value)
+    public void setStep(string step, bool value = true)
     {
         stepsStatus[stepsKeys.IndexOf(step)] = value;
         Model.inst.saveData();
