@@ -127,6 +127,7 @@ namespace UnityEngine
             {
                 Component copy = components[i].CloneFor(clone);
                 clone.components.Add(copy);
+                Engine.OnComponentAdded(copy);
                 map[components[i]] = copy;
             }
             foreach (Transform child in transform.children)

@@ -1,0 +1,42 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+// Starts the host as a player would, feeds it a command script and returns what it printed.
+public static class HostRun
+{
+    public static string Play(string script, string options = "", string prefs = null)
+    {
+        prefs = prefs ?? NewPrefs();
+        ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\" --prefs \"" + prefs + "\" --seed 7 " + options)
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            WorkingDirectory = Path.GetDirectoryName(prefs)
+        };
+        using (Process host = Process.Start(start))
+        {
+            host.StandardInput.Write(script.Replace("; ", "\n") + "\n");
+            host.StandardInput.Close();
+            string output = host.StandardOutput.ReadToEnd();
+            host.WaitForExit();
+            return output + host.StandardError.ReadToEnd();
+        }
+    }
+
+    public static string NewPrefs()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        return Path.Combine(folder, "prefs.json");
+    }
+
+    // The part of the output after the n-th echo of a command.
+    public static string After(string output, string command, int n = 1)
+    {
+        int at = -1;
+        for (int i = 0; i < n; i++) at = output.IndexOf("> " + command + "\n", at + 1, StringComparison.Ordinal);
+        return at < 0 ? "" : output.Substring(at);
+    }
+}
