@@ -50,7 +50,7 @@ public static class Program
             string argument = words.Length > 1 ? words[1].Trim() : "";
             switch (words[0])
             {
-                case "tap": Engine.PressKey(KeyCode.Mouse0); Engine.Frame(); break;
+                case "tap": Tap(); break;
                 case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), argument)); Engine.Frame(); break;
                 case "click": Click(argument); break;
                 case "wait": Wait(float.Parse(argument, System.Globalization.CultureInfo.InvariantCulture)); break;
@@ -76,6 +76,19 @@ public static class Program
             int ahead = (int)(i * Engine.FRAME_TIME * 1000 - clock.ElapsedMilliseconds);
             if (ahead > 0) Thread.Sleep(ahead);
         }
+    }
+
+    // A tap on the game area; while a dialog is open the tap lands on its background instead.
+    static void Tap()
+    {
+        GameObject dialog = Visible().LastOrDefault(o => o.GetComponent<Dialog>() != null);
+        if (dialog != null)
+        {
+            Click(dialog.name);
+            return;
+        }
+        Engine.PressKey(KeyCode.Mouse0);
+        Engine.Frame();
     }
 
     // Presses a visible button, panel or dialog as a finger would.
