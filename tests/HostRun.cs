@@ -32,11 +32,13 @@ public static class HostRun
         return Path.Combine(folder, "prefs.json");
     }
 
-    // The part of the output after the n-th echo of a command.
+    // What the n-th run of a command printed, up to the next command.
     public static string After(string output, string command, int n = 1)
     {
         int at = -1;
         for (int i = 0; i < n; i++) at = output.IndexOf("> " + command + "\n", at + 1, StringComparison.Ordinal);
-        return at < 0 ? "" : output.Substring(at);
+        if (at < 0) return "";
+        int end = output.IndexOf("\n> ", at + 1, StringComparison.Ordinal);
+        return end < 0 ? output.Substring(at) : output.Substring(at, end - at);
     }
 }
