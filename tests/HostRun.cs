@@ -25,6 +25,20 @@ public static class HostRun
         }
     }
 
+    // Saved progress of a player past the first rounds' tutorial, whose next gift is far away.
+    public static string SavedPrefs(int bestScore, int gamesPlayed, int money = 0)
+    {
+        string prefs = NewPrefs();
+        string model = "{\"bestScore\":" + bestScore + ",\"gamesPlayed\":" + gamesPlayed + ",\"money\":" + money
+            + ",\"soundOn\":true,\"musicOn\":true,\"adsEnabled\":true,\"forcedAdsEnabled\":true,\"interstitialAdsEnabled\":true"
+            + ",\"gameServicesOn\":true,\"selectedLanguage\":42,\"freeGiftStartTimestamp\":4102444800000,\"shopItems\":[]}";
+        string tutorial = "{\"stepsKeys\":[\"start\",\"split\",\"perfect\",\"farewell\",\"gain\",\"gain2\",\"gift_0\"],"
+            + "\"stepsStatus\":[true,true,true,true,true,true,true]}";
+        File.WriteAllText(prefs, Newtonsoft.Json.JsonConvert.SerializeObject(new System.Collections.Generic.Dictionary<string, string> {
+            { "save5model", model }, { "save5tutorial", tutorial } }));
+        return prefs;
+    }
+
     public static string NewPrefs()
     {
         string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));

@@ -226,7 +226,18 @@ namespace UnityEngine
 
     public static class AudioListener
     {
-        public static bool pause;
+        static bool paused;
+
+        // Pausing mutes every source; the change is printed.
+        public static bool pause
+        {
+            get { return paused; }
+            set
+            {
+                if (paused != value) Console.WriteLine(value ? "[audio] muted" : "[audio] unmuted");
+                paused = value;
+            }
+        }
     }
 
     public class AudioSource : Behaviour
