@@ -25,15 +25,17 @@ public static class HostRun
         }
     }
 
-    // Saved progress of a player past the first rounds' tutorial, whose next gift is far away.
-    public static string SavedPrefs(int bestScore, int gamesPlayed, int money = 0)
+    // Saved progress of a player past the first rounds' tutorial, whose next gift is far away
+    // unless a time for it is given, with more tutorial steps done when named.
+    public static string SavedPrefs(int bestScore, int gamesPlayed, int money = 0, long giftAt = 4102444800000, string steps = "")
     {
         string prefs = NewPrefs();
         string model = "{\"bestScore\":" + bestScore + ",\"gamesPlayed\":" + gamesPlayed + ",\"money\":" + money
             + ",\"soundOn\":true,\"musicOn\":true,\"adsEnabled\":true,\"forcedAdsEnabled\":true,\"interstitialAdsEnabled\":true"
-            + ",\"gameServicesOn\":true,\"selectedLanguage\":42,\"freeGiftStartTimestamp\":4102444800000,\"shopItems\":[]}";
-        string tutorial = "{\"stepsKeys\":[\"start\",\"split\",\"perfect\",\"farewell\",\"gain\",\"gain2\",\"gift_0\"],"
-            + "\"stepsStatus\":[true,true,true,true,true,true,true]}";
+            + ",\"gameServicesOn\":true,\"selectedLanguage\":42,\"freeGiftStartTimestamp\":" + giftAt + ",\"shopItems\":[]}";
+        string keys = "start split perfect farewell gain gain2 gift_0 " + steps;
+        string tutorial = "{\"stepsKeys\":[\"" + string.Join("\",\"", keys.Trim().Split(' ')) + "\"],"
+            + "\"stepsStatus\":[" + string.Join(",", System.Linq.Enumerable.Repeat("true", keys.Trim().Split(' ').Length)) + "]}";
         File.WriteAllText(prefs, Newtonsoft.Json.JsonConvert.SerializeObject(new System.Collections.Generic.Dictionary<string, string> {
             { "save5model", model }, { "save5tutorial", tutorial } }));
         return prefs;
