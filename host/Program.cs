@@ -123,9 +123,19 @@ public static class Program
         foreach (Transform child in t) Collect(child, list);
     }
 
+    // A path from the button or dialog the object belongs to, else its last three names.
     static string Label(Transform t)
     {
         string label = t.name;
+        int depth = 0;
+        for (Transform up = t.parent; up != null && depth < 4; up = up.parent, depth++)
+        {
+            if (up.GetComponent<CustomButton>() != null || up.GetComponent<Dialog>() != null)
+            {
+                for (Transform p = t.parent; p != up.parent; p = p.parent) label = p.name + "/" + label;
+                return label;
+            }
+        }
         for (int i = 0; i < 2 && t.parent != null && t.parent.parent != null; i++)
         {
             t = t.parent;
@@ -182,6 +192,11 @@ public static class Program
             {
                 Console.WriteLine("  crystal " + o.transform.position);
             }
+        }
+        ShopScreen shop = UIManager.inst.shopScreen;
+        if (shop.gameObject.activeInHierarchy)
+        {
+            Console.WriteLine("  shop samples " + Skin(shop.sampleSphere) + " " + Skin(shop.samplePlatform));
         }
         if (game.sphereShell.activeInHierarchy)
         {

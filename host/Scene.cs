@@ -284,8 +284,8 @@ public static class Scene
             Platform("Platform", item.sample.transform, "platform_" + id);
             item.random = Ui("Random", o.transform);
             Label("Text", item.random.transform);
-            item.lockImage = Ui("Lock", o.transform);
-            item.currencyTab = CurrencyTab("Price", o.transform);
+            item.lockImage = Ui("Lock", item.lockBack.transform);
+            item.currencyTab = CurrencyTab("Price", item.lockBack.transform);
             item.border = Ui("Border", o.transform);
             Clickable(o, () => item.onClicked());
             shop.items.Add(item);

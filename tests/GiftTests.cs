@@ -25,7 +25,7 @@ public class GiftTests
         // the second gift offers one more through a video
         string second = HostRun.After(output, "screen", 4);
         Assert.Contains("Reward/Panel/OneMore: One more?", second);
-        Assert.Contains("Panel/RewardMore/Text: +10", second);
+        Assert.Contains("text RewardMore/Text: +10", second);
         Assert.Contains("rv_complete, params: {type: DoubleGift", HostRun.After(output, "click RewardMore"));
         string last = HostRun.After(output, "screen", 5);
         Assert.Contains("Crystals/Text: 30", last);
