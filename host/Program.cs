@@ -30,7 +30,10 @@ public static class Program
                 case "--language": Application.systemLanguage = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), args[++i]); break;
                 case "--offline": Application.internetReachability = NetworkReachability.NotReachable; break;
                 case "--dev": dev = true; break;
-                case "--prefs": PlayerPrefs.UseFile(args[++i]); break;
+                case "--prefs":
+                    PlayerPrefs.UseFile(args[++i]);
+                    Application.persistentDataPath = Path.GetDirectoryName(Path.GetFullPath(args[i]));
+                    break;
                 case "--seed": UnityEngine.Random.InitState(int.Parse(args[++i])); break;
                 case "--config": configFile = args[++i]; break;
                 default: Console.Error.WriteLine("unknown option " + args[i]); return 2;

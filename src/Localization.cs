@@ -16,7 +16,6 @@ public class Localization {
 	}
 
 	public string getText(string key, SystemLanguage language = SystemLanguage.Unknown){
-		key = key.ToLower ();
 		string text = key;
 		if (language == SystemLanguage.Unknown) {
 			language = currentLanguage;

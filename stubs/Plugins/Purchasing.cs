@@ -1,8 +1,8 @@
 /* Stand-in for Unity IAP, the store (namespace UnityEngine.Purchasing, used by src/Purchaser.cs):
- * initializes at once with the builder's products; a purchase never takes payment and answers
- * OnPurchaseFailed with PaymentDeclined; restoring finds nothing. Product, ProductDefinition and
- * PurchaseEventArgs are constructible and the controller and extension provider are interfaces,
- * so that tests alone can hand the game a paying store of their own. */
+ * initializes at once with the builder's products; a purchase never takes payment and answers, a
+ * second later, OnPurchaseFailed with PaymentDeclined; restoring finds nothing. Product,
+ * ProductDefinition and PurchaseEventArgs are constructible and the controller and extension
+ * provider are interfaces, so that tests alone can hand the game a paying store of their own. */
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -261,8 +261,40 @@ namespace UnityEngine.Purchasing
                 listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable);
                 return;
             }
-            Debug.Log("Store: purchase of '" + product.definition.storeSpecificId + "' declined, no payment taken");
-            listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+            StoreAnswers.Later(() => {
+                Debug.Log("Store: purchase of '" + product.definition.storeSpecificId + "' declined, no payment taken");
+                listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+            });
+        }
+    }
+
+    // The store answers a moment later, as a real one does.
+    internal class StoreAnswers : MonoBehaviour
+    {
+        const float ANSWER_TIME = 1f;
+
+        static StoreAnswers runner;
+        readonly List<KeyValuePair<float, Action>> answers = new List<KeyValuePair<float, Action>>();
+
+        public static void Later(Action answer)
+        {
+            if (runner == null)
+            {
+                runner = new GameObject("~Store").AddComponent<StoreAnswers>();
+            }
+            runner.answers.Add(new KeyValuePair<float, Action>(Time.time + ANSWER_TIME, answer));
+        }
+
+        void Update()
+        {
+            foreach (KeyValuePair<float, Action> answer in answers.ToArray())
+            {
+                if (answer.Key <= Time.time)
+                {
+                    answers.Remove(answer);
+                    answer.Value();
+                }
+            }
         }
     }
 
@@ -293,11 +325,13 @@ namespace UnityEngine.Purchasing
     {
         public void RestoreTransactions(Action<bool> callback)
         {
-            Debug.Log("Store: restore transactions finished, no purchases found");
-            if (callback != null)
-            {
-                callback(true);
-            }
+            StoreAnswers.Later(() => {
+                Debug.Log("Store: restore transactions finished, no purchases found");
+                if (callback != null)
+                {
+                    callback(true);
+                }
+            });
         }
     }
 }
