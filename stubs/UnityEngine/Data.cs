@@ -84,7 +84,7 @@ namespace UnityEngine
                 {
                     foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (f.IsNotSerialized || f.IsInitOnly) continue;
+                        if (f.GetCustomAttribute<NonSerializedAttribute>() != null || f.IsInitOnly) continue;
                         if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                         if (!IsSerializableType(f.FieldType)) continue;
                         members.Add(f);
@@ -100,7 +100,7 @@ namespace UnityEngine
                 if (type.IsPrimitive || type.IsEnum || type == typeof(string)) return true;
                 if (type.Namespace == "UnityEngine") return type.IsValueType;
                 if (type.IsGenericType) return false;
-                return type.IsSerializable || type.IsValueType && type.GetCustomAttribute<SerializableAttribute>() != null;
+                return type.GetCustomAttribute<SerializableAttribute>() != null;
             }
 
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
