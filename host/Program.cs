@@ -20,7 +20,6 @@ public static class Program
 
     public static int Main(string[] args)
     {
-        string configFile = Path.Combine(AppContext.BaseDirectory, "Config.json");
         bool dev = false;
         for (int i = 0; i < args.Length; i++)
         {
@@ -35,12 +34,11 @@ public static class Program
                     Application.persistentDataPath = Path.GetDirectoryName(Path.GetFullPath(args[i]));
                     break;
                 case "--seed": UnityEngine.Random.InitState(int.Parse(args[++i])); break;
-                case "--config": configFile = args[++i]; break;
                 default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
             }
         }
 
-        Scene.Load(configFile, dev);
+        Scene.Load(Path.Combine(AppContext.BaseDirectory, "Config.json"), dev);
 
         string line;
         bool quit = false;
