@@ -22,30 +22,10 @@ namespace EasyMobile
         static readonly Dictionary<string, double> achievementProgress = new Dictionary<string, double>();
         static readonly HashSet<string> unlockedAchievements = new HashSet<string>();
 
-        static LoginRunner runner;
-
-        // Sign-in answers a frame later, as a real login does.
+        // Sign-in answers at the next update, not at once, as a real login does.
         public static void Init()
         {
-            if (runner == null)
-            {
-                runner = new GameObject("~GameServiceManager").AddComponent<LoginRunner>();
-            }
-            runner.pending = true;
-        }
-
-        class LoginRunner : MonoBehaviour
-        {
-            internal bool pending;
-
-            void Update()
-            {
-                if (pending)
-                {
-                    pending = false;
-                    CompleteLogin();
-                }
-            }
+            Later.Call(0f, CompleteLogin);
         }
 
         static void CompleteLogin()

@@ -243,6 +243,9 @@ namespace UnityEngine.Purchasing
     // The store's controller: it never takes payment.
     internal class StoreController : IStoreController
     {
+        // The store answers a moment later, as a real one does.
+        internal const float ANSWER_TIME = 1f;
+
         readonly IStoreListener listener;
 
         public ProductCollection products { get; private set; }
@@ -261,40 +264,10 @@ namespace UnityEngine.Purchasing
                 listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable);
                 return;
             }
-            StoreAnswers.Later(() => {
+            Later.Call(ANSWER_TIME, () => {
                 Debug.Log("Store: purchase of '" + product.definition.storeSpecificId + "' declined, no payment taken");
                 listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
             });
-        }
-    }
-
-    // The store answers a moment later, as a real one does.
-    internal class StoreAnswers : MonoBehaviour
-    {
-        const float ANSWER_TIME = 1f;
-
-        static StoreAnswers runner;
-        readonly List<KeyValuePair<float, Action>> answers = new List<KeyValuePair<float, Action>>();
-
-        public static void Later(Action answer)
-        {
-            if (runner == null)
-            {
-                runner = new GameObject("~Store").AddComponent<StoreAnswers>();
-            }
-            runner.answers.Add(new KeyValuePair<float, Action>(Time.time + ANSWER_TIME, answer));
-        }
-
-        void Update()
-        {
-            foreach (KeyValuePair<float, Action> answer in answers.ToArray())
-            {
-                if (answer.Key <= Time.time)
-                {
-                    answers.Remove(answer);
-                    answer.Value();
-                }
-            }
         }
     }
 
@@ -325,7 +298,7 @@ namespace UnityEngine.Purchasing
     {
         public void RestoreTransactions(Action<bool> callback)
         {
-            StoreAnswers.Later(() => {
+            Later.Call(StoreController.ANSWER_TIME, () => {
                 Debug.Log("Store: restore transactions finished, no purchases found");
                 if (callback != null)
                 {
