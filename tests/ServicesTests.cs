@@ -31,10 +31,13 @@ public class ServicesTests
     }
 
     [Fact]
-    public void OfflineTheServicesTellThereIsNoConnection()
+    public void OfflineARoundPlaysThroughAndTheServicesTellThereIsNoConnection()
     {
-        string output = HostRun.Play("wait 4; click TrophyButton; wait 0.4; click LeaderboardsButton; wait 1; screen", "--offline");
+        string output = HostRun.Play("wait 3.5; tap; tap; wait 3; tap; wait 0.5; tap; wait 1; "
+            + "click TrophyButton; wait 0.4; click LeaderboardsButton; wait 1; screen", "--offline");
 
+        Assert.Contains("GameServiceManager: score 1 not reported to High Scores, not signed in", HostRun.After(output, "tap", 2));
+        Assert.Contains("pattern:", HostRun.After(output, "tap", 4));
         Assert.Contains("Popup(Clone): No internet connection", HostRun.After(output, "screen"));
         Assert.DoesNotContain("leaderboards of", output);
     }

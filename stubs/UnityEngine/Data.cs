@@ -75,7 +75,7 @@ namespace UnityEngine
             JsonConvert.PopulateObject(json, objectToOverwrite, settings);
         }
 
-        class EngineContractResolver : DefaultContractResolver
+        internal class EngineContractResolver : DefaultContractResolver
         {
             protected override List<MemberInfo> GetSerializableMembers(Type objectType)
             {
@@ -84,13 +84,17 @@ namespace UnityEngine
                 {
                     foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (f.GetCustomAttribute<NonSerializedAttribute>() != null || f.IsInitOnly) continue;
-                        if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-                        if (!IsSerializableType(f.FieldType)) continue;
-                        members.Add(f);
+                        if (IsSerialized(f)) members.Add(f);
                     }
                 }
                 return members;
+            }
+
+            internal static bool IsSerialized(FieldInfo f)
+            {
+                if (f.GetCustomAttribute<NonSerializedAttribute>() != null || f.IsInitOnly) return false;
+                if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) return false;
+                return IsSerializableType(f.FieldType);
             }
 
             static bool IsSerializableType(Type type)

@@ -92,9 +92,26 @@ namespace UnityEngine
                 components[0] = rect;
                 return c;
             }
+            FillSerializedDefaults(c);
             components.Add(c);
             Engine.OnComponentAdded(c);
             return c;
+        }
+
+        // As the engine's serializer does, a serialized string, array or list that is not set holds
+        // an empty one.
+        static void FillSerializedDefaults(Component c)
+        {
+            for (Type t = c.GetType(); t != typeof(Component); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.GetValue(c) != null || !JsonUtility.EngineContractResolver.IsSerialized(f)) continue;
+                    if (f.FieldType == typeof(string)) f.SetValue(c, "");
+                    else if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                    else if (typeof(IList).IsAssignableFrom(f.FieldType)) f.SetValue(c, Activator.CreateInstance(f.FieldType));
+                }
+            }
         }
 
         public T GetComponent<T>()
