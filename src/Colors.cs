@@ -22,10 +22,9 @@ public class Colors : MonoBehaviour {
     }
 
     public List<Color> getRandomColorsInARaw(int count = 1) {
-        // The int Random.Range excludes its maximum, so the start index runs from 0 to Count-2.
-        // With 5 colors and count 2, start 3 takes indices 3 and 4, and GetRange throws if the run
-        // passes the end of the list.
-        return colorsList.GetRange(Random.Range(0, colorsList.Count - 1), count);
+        // The int Random.Range excludes its maximum, so the start index runs from 0 to Count-count
+        // and the run ends at the list's last color at most; e.g. 5 colors and count 2 start at 0 to 3.
+        return colorsList.GetRange(Random.Range(0, colorsList.Count - count + 1), count);
     }
 
     public Color getRandomColor() {

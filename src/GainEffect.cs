@@ -27,6 +27,7 @@ public class GainEffect : MonoBehaviour {
         up.Play();
         down.Play();
 
+        CancelInvoke("reset");
         Invoke("reset", duration);
     }
 

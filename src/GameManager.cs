@@ -703,11 +703,12 @@ public class GameManager : MonoBehaviour {
     public void minimizeApp() {
         if (Application.platform == RuntimePlatform.Android) {
             try {
-                AndroidJavaClass unity = new AndroidJavaClass
-                ("com.unity3d.player.UnityPlayer");
-                AndroidJavaObject activity = unity.GetStatic<AndroidJavaObject>
-                ("currentActivity");
-                activity.Call<bool>("moveTaskToBack", true);
+                using (AndroidJavaClass unity = new AndroidJavaClass
+                ("com.unity3d.player.UnityPlayer"))
+                using (AndroidJavaObject activity = unity.GetStatic<AndroidJavaObject>
+                ("currentActivity")) {
+                    activity.Call<bool>("moveTaskToBack", true);
+                }
             } catch (System.Exception) {
                 Application.Quit();
             }

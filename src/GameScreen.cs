@@ -47,6 +47,7 @@ public class GameScreen : MonoBehaviour, ui.ILocalizible
 	private Vector2 leaderboardInitialPosition;
 
 	private GameObject shopTutorArrow;
+	private Vector3 shopTutorArrowPosition;
 
 	private bool servicesButtonsWrapped = true;
 
@@ -100,6 +101,7 @@ public class GameScreen : MonoBehaviour, ui.ILocalizible
 
 		// Find shop arrow object
 		shopTutorArrow = shopButton.gameObject.transform.Find("Arrow").gameObject;
+		shopTutorArrowPosition = shopTutorArrow.transform.localPosition;
 	}
 
 	void Start()
@@ -505,6 +507,7 @@ public class GameScreen : MonoBehaviour, ui.ILocalizible
 					if (cheatTouchesCount >= 5)
 					{
 						activateCheat(UnityEngine.Random.Range(1000, 5000));
+						cheatTouchesCount = 0;
 					}
 				}
 				else
@@ -634,6 +637,7 @@ public class GameScreen : MonoBehaviour, ui.ILocalizible
 	public void hideShopTutor()
 	{
 		LeanTween.cancel(shopTutorArrow);
+		shopTutorArrow.transform.localPosition = shopTutorArrowPosition;
 		shopTutorArrow.SetActive(false);
 	}
 

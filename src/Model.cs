@@ -752,7 +752,7 @@ public class Model
 
 	public void switchTrackingSkinType()
 	{
-		lastUnlockedSkinType = ShopItemType.Sphere;
+		lastUnlockedSkinType = lastUnlockedSkinType == ShopItemType.Sphere ? ShopItemType.Platform : ShopItemType.Sphere;
 
 		saveData();
 	}

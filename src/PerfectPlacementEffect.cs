@@ -42,12 +42,11 @@ public class PerfectPlacementEffect : MonoBehaviour, IPerfectEffect {
         gameObject.SetActive(true);
         transform.localScale = scale;
 
-        // Strengths 1 to 4 use one quad. Strengths from 5 up to PERFECT_MATCHES_TO_GAIN add the
-        // clone one level weaker and slightly delayed; e.g. strength 6 runs the clone at 3 after
-        // 0.12 s and the main quad at 4. Higher strengths start no tween.
+        // Strengths 1 to 4 use one quad. Strengths from 5 add the clone one level weaker and
+        // slightly delayed; e.g. strength 6 runs the clone at 3 after 0.12 s and the main quad at 4.
         if (strength <= 4) {
             animateQuad(quad, initialColor, strength);
-        } else if (strength <= Config.inst.PERFECT_MATCHES_TO_GAIN) {
+        } else {
             secondQuad.SetActive(true);
             animateQuad(secondQuad, initialColor, strength - 3, 0.04f * (strength - 3));
             animateQuad(quad, initialColor, strength - 2);
@@ -55,7 +54,7 @@ public class PerfectPlacementEffect : MonoBehaviour, IPerfectEffect {
     }
 
     private void animateQuad(GameObject target, Color color, int strength, float delay = 0) {
-        Material quadMaterial = quad.GetComponent<Renderer>().material;
+        Material quadMaterial = target.GetComponent<Renderer>().material;
         Color transparent = new Color(color.r, color.g, color.b, 0);
         quadMaterial.color = transparent;
 

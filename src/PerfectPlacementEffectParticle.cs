@@ -54,6 +54,7 @@ public class PerfectPlacementEffectParticle : MonoBehaviour, IPerfectEffect {
         up.Play();
         down.Play();
 
+        CancelInvoke("reset");
         Invoke("reset", duration);
     }
 

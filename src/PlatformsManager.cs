@@ -240,6 +240,8 @@ public class PlatformsManager : MonoBehaviour {
 					}
 					if(newScale != oldScale) {
 						platformAnimationDuration = Mathf.Max(Config.inst.PLATFORM_ANIMATION_DURATION_MIN, platformAnimationDuration - Config.inst.DURATION_ACCELERATION_FROM_GAIN);
+					} else {
+						platformAnimationDuration = Mathf.Max(Config.inst.PLATFORM_ANIMATION_DURATION_MIN, Config.inst.PLATFORM_ANIMATION_DURATION - platforms.Count * Config.inst.PLATFORM_ANIMATION_DURATION_STEP);
 					}
 					currentPlatformScript.animationPositionFrom = new Vector3(oldPosition.x, oldPosition.y, targetPlatformPos.z);
 					currentPlatformScript.animationScaleFrom = oldScale;

@@ -17,6 +17,7 @@ public class RubyConsumptionEffect : MonoBehaviour {
         gameObject.SetActive(true);
         particles.Play();
 
+        CancelInvoke("reset");
         Invoke("reset", duration);
     }
 

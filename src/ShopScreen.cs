@@ -280,7 +280,7 @@ public class ShopScreen : Dialog, ui.ILocalizible {
             unlockedItems.Add(type == ShopItemType.Platform ? defaultPlatformItem : defaultSphereItem);
         }        
 
-        return unlockedItems[(unlockedItems.IndexOf(currentItem) + Random.Range(1, unlockedItems.Count - 1)) % unlockedItems.Count];
+        return unlockedItems[(unlockedItems.IndexOf(currentItem) + Random.Range(1, unlockedItems.Count)) % unlockedItems.Count];
     }
 
     protected override void onHideAnimationComplete() {

@@ -141,7 +141,7 @@ public class SoundManager : MonoBehaviour {
 
         if (index >= themes.Count)
         {
-            index = themes.Count - 2;
+            index = 0;
         }
 
         int timeSamples = 0;

@@ -71,6 +71,14 @@ public class PlatformRulesTests
         Assert.Equal(grown, direction == "horisontal" ? platform.transform.localScale.z : platform.transform.localScale.x, 3);
         Assert.Equal(gains + 1, Model.inst.platformGains);
         Assert.Equal(1, Model.inst.platformGainsOnRound);
+
+        // the gain's perfect effects play out and go back to the pool
+        LeanTween.cancel(platform);
+        GameFixture.Play(1.5f);
+        foreach (Transform child in platform.transform.parent)
+        {
+            Assert.False(child.gameObject.activeSelf && child.GetComponent<PerfectPlacementEffect>() != null);
+        }
     }
 
     [Fact]
@@ -82,6 +90,17 @@ public class PlatformRulesTests
         manager.freezeLastSpawned();
 
         Assert.Equal(2f, platform.transform.localScale.z, 4);
+    }
+
+    [Fact]
+    public void ThemeChangesGoOnFromTheLastThemeToTheFirst()
+    {
+        SoundManager sound = SoundManager.inst;
+        sound.changeTheme(true, sound.themes.Count - 1);
+
+        sound.changeTheme();
+
+        Assert.Same(sound.themes[0], sound.currentTheme);
     }
 
     [Fact]

@@ -368,13 +368,15 @@ namespace UnityEngine
     }
 
     // Off-device there is no Java: every call throws, as it does in the editor.
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         public AndroidJavaObject(string className) { throw new Exception("AndroidJavaObject: no Java VM here (" + className + ")"); }
 
         public T GetStatic<T>(string fieldName) { throw new Exception("no Java VM here"); }
 
         public T Call<T>(string methodName, params object[] args) { throw new Exception("no Java VM here"); }
+
+        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject
