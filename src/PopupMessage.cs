@@ -23,7 +23,6 @@ public class PopupMessage : MonoBehaviour
     /// Popups shown but not yet finished; raised in show and lowered only in onAnimationComplete.
     /// </summary>
     private static int busyCounter;
-    private static Action<object> qt;
 
     public static bool isBusy
     {
