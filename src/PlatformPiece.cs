@@ -54,16 +54,16 @@ public class PlatformPiece:MonoBehaviour{
 		
 		// calculate offsets
 		if (left != 0f){
-			left = -((currentDx/dx) - Mathf.Abs((float)left));
+			left = -((currentDx/dx) - Mathf.Abs(left));
 		}
 		if (right != 0f){
-			right = -((currentDx/dx) - Mathf.Abs((float)right));
+			right = -((currentDx/dx) - Mathf.Abs(right));
 		}
 		if (up != 0f){
-			up = -((currentDy/dy) - Mathf.Abs((float)up));
+			up = -((currentDy/dy) - Mathf.Abs(up));
 		}
 		if (down != 0f){
-			down = -((currentDy/dy) - Mathf.Abs((float)down));
+			down = -((currentDy/dy) - Mathf.Abs(down));
 		}
 		if (left != 0f){
 			uv[20].x = Mathf.Clamp(uv[20].x - left*dx, initialUv2[20].x, initialUv2[21].x);

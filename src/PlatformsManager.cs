@@ -411,11 +411,11 @@ public class PlatformsManager : MonoBehaviour {
 
 	Vector3 calculateProjection(float angle, Vector3 point) {
 		Vector3 projection = new Vector3();
-		projection.y = (float)(
+		projection.y = (
 			(1 / Mathf.Tan(angle)) * point.y + point.z)
 			/ (Mathf.Tan(angle) + 1 / Mathf.Tan(angle)
 			);
-		projection.z = (float)(
+		projection.z = (
 			(point.y + Mathf.Tan(angle) * point.z)
 			/ (Mathf.Tan(angle) + 1 / Mathf.Tan(angle))
 			);
