@@ -69,10 +69,10 @@ public class GameManager : MonoBehaviour {
 
 		doFakeTouch();
 
-		if (!Tutorial.inst.stepCompleted ("enter_game")) {
-			Tutorial.inst.setStep ("enter_game", true);
+		if (!Tutorial.inst.stepCompleted (Tutorial.STEP_ENTER_GAME)) {
+			Tutorial.inst.setStep (Tutorial.STEP_ENTER_GAME, true);
 			Stats.inst.sendUnityCustomEvent ("tutor_step", new Dictionary<string, object>() {
-				{"step", "enter_game"}
+				{"step", Tutorial.STEP_ENTER_GAME}
 			});
 		}
 
@@ -100,7 +100,7 @@ public class GameManager : MonoBehaviour {
 
 		platformsManager.paintPlatform (initialPlatform);
 
-		if (Model.inst.currentPattern == null || !Tutorial.inst.stepCompleted("start")) {
+		if (Model.inst.currentPattern == null || !Tutorial.inst.stepCompleted(Tutorial.STEP_START)) {
 			Model.inst.currentPattern = SpawnPattern.PATTERNS [0];
 		} else {
 			Model.inst.currentPattern = SpawnPattern.PATTERNS [(System.Array.IndexOf(SpawnPattern.PATTERNS, Model.inst.currentPattern) + 1) % SpawnPattern.PATTERNS.Length];
@@ -627,9 +627,9 @@ public class GameManager : MonoBehaviour {
 	}
 
 	public void checkTutorOnFreeze(bool perfect, bool maxScale) {
-		if ((!Tutorial.inst.stepCompleted("perfect") && perfect) || 
-			(!Tutorial.inst.stepCompleted("gain") && perfect && Model.inst.perfectMatchesInARow >= Config.inst.PERFECT_MATCHES_TO_GAIN && !maxScale) ||
-			(!Tutorial.inst.stepCompleted("split") && !perfect)) {
+		if ((!Tutorial.inst.stepCompleted(Tutorial.STEP_PERFECT) && perfect) || 
+			(!Tutorial.inst.stepCompleted(Tutorial.STEP_GAIN) && perfect && Model.inst.perfectMatchesInARow >= Config.inst.PERFECT_MATCHES_TO_GAIN && !maxScale) ||
+			(!Tutorial.inst.stepCompleted(Tutorial.STEP_SPLIT) && !perfect)) {
 			UIManager.inst.gameScreen.showTutorMessage (perfect);
 		}
 	}
@@ -732,10 +732,10 @@ public class GameManager : MonoBehaviour {
 			UIManager.inst.gameScreen.platformSkinButton.show (true);
 		}
 
-		if (!Tutorial.inst.stepCompleted ("finish_preloader")) {
-			Tutorial.inst.setStep ("finish_preloader", true);
+		if (!Tutorial.inst.stepCompleted (Tutorial.STEP_FINISH_PRELOADER)) {
+			Tutorial.inst.setStep (Tutorial.STEP_FINISH_PRELOADER, true);
 			Stats.inst.sendUnityCustomEvent ("tutor_step", new Dictionary<string, object>() {
-				{"step", "finish_preloader"}
+				{"step", Tutorial.STEP_FINISH_PRELOADER}
 			});
 		}
 	}

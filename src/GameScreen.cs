@@ -160,7 +160,7 @@ public class GameScreen : MonoBehaviour, ui.ILocalizible
 		// if round is in progress - show game texts
 		if (!Model.inst.roundIsOver)
 		{
-			if (!Tutorial.inst.stepCompleted("start"))
+			if (!Tutorial.inst.stepCompleted(Tutorial.STEP_START))
 			{
 				scoresText.gameObject.SetActive(false);
 
@@ -199,12 +199,12 @@ public class GameScreen : MonoBehaviour, ui.ILocalizible
 			startTextKey = TextState.Restart;
 			startText.text = Localization.inst.getText("tap_to_restart");
 
-			if (!Tutorial.inst.stepCompleted("farewell"))
+			if (!Tutorial.inst.stepCompleted(Tutorial.STEP_FAREWELL))
 			{
 				startTextKey = TextState.TutorFarewell;
 				startText.text = Localization.inst.getText("tutor_farewell") + "\n" + Localization.inst.getText("tap_to_restart");
 			}
-			else if (!Tutorial.inst.stepCompleted("gain") && !Tutorial.inst.stepCompleted("gain2"))
+			else if (!Tutorial.inst.stepCompleted(Tutorial.STEP_GAIN) && !Tutorial.inst.stepCompleted(Tutorial.STEP_GAIN_2))
 			{
 				startTextKey = TextState.TutorGain;
 				startText.text = Localization.inst.getText("tutor_gain_full").Replace("{x}", Config.inst.PERFECT_MATCHES_TO_GAIN.ToString());
@@ -241,15 +241,15 @@ public class GameScreen : MonoBehaviour, ui.ILocalizible
 	{
 		updateTexts();
 
-		if (!Tutorial.inst.stepCompleted("farewell"))
+		if (!Tutorial.inst.stepCompleted(Tutorial.STEP_FAREWELL))
 		{
-			Tutorial.inst.setStep("farewell");
+			Tutorial.inst.setStep(Tutorial.STEP_FAREWELL);
 		}
-		else if (!Tutorial.inst.stepCompleted("gain") && !Tutorial.inst.stepCompleted("gain2"))
+		else if (!Tutorial.inst.stepCompleted(Tutorial.STEP_GAIN) && !Tutorial.inst.stepCompleted(Tutorial.STEP_GAIN_2))
 		{
-			Tutorial.inst.setStep("gain2");
+			Tutorial.inst.setStep(Tutorial.STEP_GAIN_2);
 
-			Stats.inst.sendUnityCustomEvent("tutor_step", new Dictionary<string, object>() { { "step", "gain2" } });
+			Stats.inst.sendUnityCustomEvent("tutor_step", new Dictionary<string, object>() { { "step", Tutorial.STEP_GAIN_2 } });
 		}
 
 		updateScores();
@@ -293,26 +293,26 @@ public class GameScreen : MonoBehaviour, ui.ILocalizible
 		if (wasPerfectMatch)
 		{
 			// showing different message for every next perfectMatch
-			if (!Tutorial.inst.stepCompleted("perfect"))
+			if (!Tutorial.inst.stepCompleted(Tutorial.STEP_PERFECT))
 			{
 				text = Localization.inst.getText("perfect_tip");
-				Tutorial.inst.setStep("perfect");
+				Tutorial.inst.setStep(Tutorial.STEP_PERFECT);
 
-				Stats.inst.sendUnityCustomEvent("tutor_step", new Dictionary<string, object>() { { "step", "split_perfect" }, { "exact_step", "perfect" } });
+				Stats.inst.sendUnityCustomEvent("tutor_step", new Dictionary<string, object>() { { "step", "split_perfect" }, { "exact_step", Tutorial.STEP_PERFECT } });
 			} 
-			else if (!Tutorial.inst.stepCompleted("gain") && (Model.inst.perfectMatchesInARow >= Config.inst.PERFECT_MATCHES_TO_GAIN))
+			else if (!Tutorial.inst.stepCompleted(Tutorial.STEP_GAIN) && (Model.inst.perfectMatchesInARow >= Config.inst.PERFECT_MATCHES_TO_GAIN))
 			{
 				text = Localization.inst.getText("tutor_gain").Replace("{x}", Config.inst.PERFECT_MATCHES_TO_GAIN.ToString());
-				Tutorial.inst.setStep("gain");
+				Tutorial.inst.setStep(Tutorial.STEP_GAIN);
 
-				Stats.inst.sendUnityCustomEvent("tutor_step", new Dictionary<string, object>() { { "step", "gain" } });
+				Stats.inst.sendUnityCustomEvent("tutor_step", new Dictionary<string, object>() { { "step", Tutorial.STEP_GAIN } });
 			}
 		}
-		else if (!Tutorial.inst.stepCompleted("split"))
+		else if (!Tutorial.inst.stepCompleted(Tutorial.STEP_SPLIT))
 		{
-			Tutorial.inst.setStep("split");
+			Tutorial.inst.setStep(Tutorial.STEP_SPLIT);
 
-			Stats.inst.sendUnityCustomEvent("tutor_step", new Dictionary<string, object>() { { "step", "split_perfect" }, { "exact_step", "split" } });
+			Stats.inst.sendUnityCustomEvent("tutor_step", new Dictionary<string, object>() { { "step", "split_perfect" }, { "exact_step", Tutorial.STEP_SPLIT } });
 		}
 
 		if (!string.IsNullOrEmpty(text))
@@ -331,11 +331,11 @@ public class GameScreen : MonoBehaviour, ui.ILocalizible
 			hideUI();
 		}
 
-		if (!Tutorial.inst.stepCompleted("start"))
+		if (!Tutorial.inst.stepCompleted(Tutorial.STEP_START))
 		{
-			Tutorial.inst.setStep("start");
+			Tutorial.inst.setStep(Tutorial.STEP_START);
 
-			Stats.inst.sendUnityCustomEvent("tutor_step", new Dictionary<string, object>() { { "step", "start" } });
+			Stats.inst.sendUnityCustomEvent("tutor_step", new Dictionary<string, object>() { { "step", Tutorial.STEP_START } });
 
 			scoresText.gameObject.SetActive(true);
 		}

@@ -192,7 +192,7 @@ public class GiftButton : MonoBehaviour
                 // Captured before the claim. The double-reward offer needs the gift_0 step already
                 // completed, ads enabled and the config flag set; the offer then equals
                 // GIFT_REWARD.
-                bool isTutorStepActive = !Tutorial.inst.stepCompleted("gift_0");
+                bool isTutorStepActive = !Tutorial.inst.stepCompleted(Tutorial.STEP_GIFT_0);
                 Model.inst.claimFreeGift();
                 int additionalDoubleReward = 0;
 
@@ -212,11 +212,11 @@ public class GiftButton : MonoBehaviour
     public void checkTutor()
     {
         if (gameObject.activeSelf &&
-            !Tutorial.inst.stepCompleted("gift_tutor") &&
+            !Tutorial.inst.stepCompleted(Tutorial.STEP_GIFT_TUTOR) &&
             Model.inst.getFreeGiftTimeLeft() > 0)
         {
-            Tutorial.inst.setStep("gift_tutor", true);
-            Stats.inst.sendUnityCustomEvent("tutor_step", new Dictionary<string, object>() { { "step", "gift_tutor" } });
+            Tutorial.inst.setStep(Tutorial.STEP_GIFT_TUTOR, true);
+            Stats.inst.sendUnityCustomEvent("tutor_step", new Dictionary<string, object>() { { "step", Tutorial.STEP_GIFT_TUTOR } });
             showTutorArrow();
         }
     }
@@ -228,11 +228,11 @@ public class GiftButton : MonoBehaviour
     public void checkNotificationsPermission()
     {
         if (gameObject.activeSelf &&
-            !Tutorial.inst.stepCompleted("notifications_permission") &&
-            Tutorial.inst.stepCompleted("gift_1") &&
+            !Tutorial.inst.stepCompleted(Tutorial.STEP_NOTIFICATIONS_PERMISSION) &&
+            Tutorial.inst.stepCompleted(Tutorial.STEP_GIFT_1) &&
             Model.inst.getFreeGiftTimeLeft() > 0)
         {
-            Tutorial.inst.setStep("notifications_permission", true);
+            Tutorial.inst.setStep(Tutorial.STEP_NOTIFICATIONS_PERMISSION, true);
             NotificationsManager.inst.register();
         }
     }

@@ -382,40 +382,40 @@ public class Model
 			string tutorStep = null;
 			if (targetItem.type == ShopItemType.Sphere)
 			{
-                if (targetItem.price == Config.inst.SHOP_ITEM_BALL_TIER1_PRICE && !Tutorial.inst.stepCompleted("ball_skin_tier1"))
+                if (targetItem.price == Config.inst.SHOP_ITEM_BALL_TIER1_PRICE && !Tutorial.inst.stepCompleted(Tutorial.STEP_BALL_SKIN_TIER1))
                 {
-                    tutorStep = "ball_skin_tier1";
+                    tutorStep = Tutorial.STEP_BALL_SKIN_TIER1;
                 }
-                else if (targetItem.price == Config.inst.SHOP_ITEM_BALL_TIER2_PRICE && !Tutorial.inst.stepCompleted("ball_skin_tier2"))
+                else if (targetItem.price == Config.inst.SHOP_ITEM_BALL_TIER2_PRICE && !Tutorial.inst.stepCompleted(Tutorial.STEP_BALL_SKIN_TIER2))
                 {
-                    tutorStep = "ball_skin_tier2";
+                    tutorStep = Tutorial.STEP_BALL_SKIN_TIER2;
                 }
-                else if (targetItem.price == Config.inst.SHOP_ITEM_BALL_TIER3_PRICE && !Tutorial.inst.stepCompleted("ball_skin_tier3"))
+                else if (targetItem.price == Config.inst.SHOP_ITEM_BALL_TIER3_PRICE && !Tutorial.inst.stepCompleted(Tutorial.STEP_BALL_SKIN_TIER3))
                 {
-                    tutorStep = "ball_skin_tier3";
+                    tutorStep = Tutorial.STEP_BALL_SKIN_TIER3;
                 }
-                else if (targetItem.price == Config.inst.SHOP_ITEM_BALL_DEF_PRICE && !Tutorial.inst.stepCompleted("ball_skin_tier_def"))
+                else if (targetItem.price == Config.inst.SHOP_ITEM_BALL_DEF_PRICE && !Tutorial.inst.stepCompleted(Tutorial.STEP_BALL_SKIN_DEF))
                 {
-                    tutorStep = "ball_skin_tier_def";
+                    tutorStep = Tutorial.STEP_BALL_SKIN_DEF;
                 }
             }
 			else
             {
-                if (targetItem.price == Config.inst.SHOP_ITEM_PLATFORM_TIER1_PRICE && !Tutorial.inst.stepCompleted("platform_skin_tier1"))
+                if (targetItem.price == Config.inst.SHOP_ITEM_PLATFORM_TIER1_PRICE && !Tutorial.inst.stepCompleted(Tutorial.STEP_PLATFORM_SKIN_TIER1))
                 {
-                    tutorStep = "platform_skin_tier1";
+                    tutorStep = Tutorial.STEP_PLATFORM_SKIN_TIER1;
                 }
-                else if (targetItem.price == Config.inst.SHOP_ITEM_PLATFORM_TIER2_PRICE && !Tutorial.inst.stepCompleted("platform_skin_tier2"))
+                else if (targetItem.price == Config.inst.SHOP_ITEM_PLATFORM_TIER2_PRICE && !Tutorial.inst.stepCompleted(Tutorial.STEP_PLATFORM_SKIN_TIER2))
                 {
-                    tutorStep = "platform_skin_tier2";
+                    tutorStep = Tutorial.STEP_PLATFORM_SKIN_TIER2;
                 }
-                else if (targetItem.price == Config.inst.SHOP_ITEM_PLATFORM_TIER3_PRICE && !Tutorial.inst.stepCompleted("platform_skin_tier3"))
+                else if (targetItem.price == Config.inst.SHOP_ITEM_PLATFORM_TIER3_PRICE && !Tutorial.inst.stepCompleted(Tutorial.STEP_PLATFORM_SKIN_TIER3))
                 {
-                    tutorStep = "platform_skin_tier3";
+                    tutorStep = Tutorial.STEP_PLATFORM_SKIN_TIER3;
                 }
-                else if (targetItem.price == Config.inst.SHOP_ITEM_PLATFORM_DEF_PRICE && !Tutorial.inst.stepCompleted("platform_skin_def"))
+                else if (targetItem.price == Config.inst.SHOP_ITEM_PLATFORM_DEF_PRICE && !Tutorial.inst.stepCompleted(Tutorial.STEP_PLATFORM_SKIN_DEF))
                 {
-                    tutorStep = "platform_skin_def";
+                    tutorStep = Tutorial.STEP_PLATFORM_SKIN_DEF;
                 }
             }
 
@@ -528,30 +528,30 @@ public class Model
 
 			if (type == ShopItemType.Sphere)
 			{
-                if (!Tutorial.inst.stepCompleted("ball_skin_tier1"))
+                if (!Tutorial.inst.stepCompleted(Tutorial.STEP_BALL_SKIN_TIER1))
                 {
                     priceInTutorial = Config.inst.SHOP_ITEM_BALL_TIER1_PRICE;
                 }
-                else if (!Tutorial.inst.stepCompleted("ball_skin_tier2"))
+                else if (!Tutorial.inst.stepCompleted(Tutorial.STEP_BALL_SKIN_TIER2))
                 {
                     priceInTutorial = Config.inst.SHOP_ITEM_BALL_TIER2_PRICE;
                 }
-                else if (!Tutorial.inst.stepCompleted("ball_skin_tier3"))
+                else if (!Tutorial.inst.stepCompleted(Tutorial.STEP_BALL_SKIN_TIER3))
                 {
                     priceInTutorial = Config.inst.SHOP_ITEM_BALL_TIER3_PRICE;
                 }
             }
 			else
             {
-                if (!Tutorial.inst.stepCompleted("platform_skin_tier1"))
+                if (!Tutorial.inst.stepCompleted(Tutorial.STEP_PLATFORM_SKIN_TIER1))
                 {
                     priceInTutorial = Config.inst.SHOP_ITEM_PLATFORM_TIER1_PRICE;
                 }
-                else if (!Tutorial.inst.stepCompleted("platform_skin_tier2"))
+                else if (!Tutorial.inst.stepCompleted(Tutorial.STEP_PLATFORM_SKIN_TIER2))
                 {
                     priceInTutorial = Config.inst.SHOP_ITEM_PLATFORM_TIER2_PRICE;
                 }
-                else if (!Tutorial.inst.stepCompleted("platform_skin_tier3"))
+                else if (!Tutorial.inst.stepCompleted(Tutorial.STEP_PLATFORM_SKIN_TIER3))
                 {
                     priceInTutorial = Config.inst.SHOP_ITEM_PLATFORM_TIER3_PRICE;
                 }
@@ -660,17 +660,17 @@ public class Model
 	{
 		addCrystals(Config.inst.GIFT_REWARD);
 
-        if (!Tutorial.inst.stepCompleted("gift_0"))
+        if (!Tutorial.inst.stepCompleted(Tutorial.STEP_GIFT_0))
         {
-            Tutorial.inst.setStep("gift_0", true);
+            Tutorial.inst.setStep(Tutorial.STEP_GIFT_0, true);
         }
-        else if (!Tutorial.inst.stepCompleted("gift_1"))
+        else if (!Tutorial.inst.stepCompleted(Tutorial.STEP_GIFT_1))
         {
-            Tutorial.inst.setStep("gift_1", true);
+            Tutorial.inst.setStep(Tutorial.STEP_GIFT_1, true);
         }
-        else if (!Tutorial.inst.stepCompleted("gift_2"))
+        else if (!Tutorial.inst.stepCompleted(Tutorial.STEP_GIFT_2))
         {
-            Tutorial.inst.setStep("gift_2", true);
+            Tutorial.inst.setStep(Tutorial.STEP_GIFT_2, true);
         }
 
 		resetFreeGiftTimer();
@@ -680,15 +680,15 @@ public class Model
 	{
 		freeGiftStartTimestamp = getCurrentTimestamp();
 
-        if (!Tutorial.inst.stepCompleted("gift_0"))
+        if (!Tutorial.inst.stepCompleted(Tutorial.STEP_GIFT_0))
         {
             freeGiftTimeForWait = 0;
         }
-        else if (!Tutorial.inst.stepCompleted("gift_1"))
+        else if (!Tutorial.inst.stepCompleted(Tutorial.STEP_GIFT_1))
         {
             freeGiftTimeForWait = Config.inst.GIFT_COOLDOWN_FIRST;
         }
-        else if (!Tutorial.inst.stepCompleted("gift_2"))
+        else if (!Tutorial.inst.stepCompleted(Tutorial.STEP_GIFT_2))
         {
             freeGiftTimeForWait = Config.inst.GIFT_COOLDOWN_SECOND;
         }
@@ -760,7 +760,7 @@ public class Model
 	public bool isNotificationsActive()
 	{
 		return Config.inst.NOTIFICATIONS_ENABLED
-			&& Tutorial.inst.stepCompleted("gift_1")
+			&& Tutorial.inst.stepCompleted(Tutorial.STEP_GIFT_1)
 			;
 	}
 

@@ -64,7 +64,7 @@ public class PlatformsManager : MonoBehaviour {
 	}
 
 	public void spawnPlatform(bool forRevive = false) {
-		if(!Tutorial.inst.stepCompleted("start")) {
+		if(!Tutorial.inst.stepCompleted(Tutorial.STEP_START)) {
 			Config.inst.currentAnimationArea = Config.inst.PLATFORM_ANIMATION_AREA_TUTORIAL;
 		} else {
 			Config.inst.currentAnimationArea = Config.inst.PLATFORM_ANIMATION_AREA_DEFAULT;
@@ -157,7 +157,7 @@ public class PlatformsManager : MonoBehaviour {
 		Vector4 uvSliceFactors = new Vector4();
 		Vector4 uvRestFactors = new Vector4();
 		float perfectMatchScale = Config.inst.PERFECT_MATCH_SCALE;
-		if(!Tutorial.inst.stepCompleted("gain")) {
+		if(!Tutorial.inst.stepCompleted(Tutorial.STEP_GAIN)) {
 			perfectMatchScale *= 2f;
 		}
 
@@ -351,7 +351,7 @@ public class PlatformsManager : MonoBehaviour {
 	}
 
 	public void manageSpawnDirection(ref Platform platformScript, ref Platform lastPlatformScript) {
-		if(!Tutorial.inst.stepCompleted("start")) {
+		if(!Tutorial.inst.stepCompleted(Tutorial.STEP_START)) {
 			platformScript.direction = "vertical";
 			platformScript.side = 1;
 		} else if(Model.inst.stepsInDerictionLeft == 0) {

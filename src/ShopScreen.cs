@@ -411,7 +411,7 @@ public class ShopScreen : Dialog, ui.ILocalizible {
 
         onShopItemClicked(shopItem, true);
 
-        string step = type == ShopItemType.Sphere ? "ball_skin_tier1" : "platform_skin_tier1";
+        string step = type == ShopItemType.Sphere ? Tutorial.STEP_BALL_SKIN_TIER1 : Tutorial.STEP_PLATFORM_SKIN_TIER1;
         if (!Tutorial.inst.stepCompleted(step)) {
             Tutorial.inst.setStep(step, true);
 			Stats.inst.sendUnityCustomEvent("tutor_step", new System.Collections.Generic.Dictionary<string, object>() { { "step", step } });

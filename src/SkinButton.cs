@@ -42,7 +42,7 @@ public class SkinButton : MonoBehaviour {
 
         tutorTextKey = "new_skin_title_sphere";
         randomBallIcon.SetActive(true);
-        tutorKey = "ball_skin_tutor";
+        tutorKey = Tutorial.STEP_BALL_SKIN_TUTOR;
     }
 
     public void show(bool animated = true) {

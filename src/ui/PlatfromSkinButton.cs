@@ -23,7 +23,7 @@ namespace ui
             base.init();
             animationTime = 0.3f;
             tutorTextKey = "new_skin_title_platform";
-            tutorKey = "platform_skin_tutor";
+            tutorKey = Tutorial.STEP_PLATFORM_SKIN_TUTOR;
         }
 
         public override void updateView()
