@@ -199,7 +199,7 @@ public class Ads
             if (HZInterstitialAd.IsAvailable ())
             {
                 // The analytics event is sent only when an ad is actually shown.
-                Stats.inst.sendUnityCustomEvent("interstitial_show", new Dictionary<string, object>() { });
+                Stats.inst.sendUnityCustomEvent(Stats.INTERSTITIA_SHOW, new Dictionary<string, object>() { });
                 HZInterstitialAd.Show ();
             } else
             {

@@ -71,8 +71,8 @@ public class GameManager : MonoBehaviour {
 
 		if (!Tutorial.inst.stepCompleted (Tutorial.STEP_ENTER_GAME)) {
 			Tutorial.inst.setStep (Tutorial.STEP_ENTER_GAME, true);
-			Stats.inst.sendUnityCustomEvent ("tutor_step", new Dictionary<string, object>() {
-				{"step", Tutorial.STEP_ENTER_GAME}
+			Stats.inst.sendUnityCustomEvent (Stats.TUTOR_STEP, new Dictionary<string, object>() {
+				{Stats.STEP, Tutorial.STEP_ENTER_GAME}
 			});
 		}
 
@@ -587,18 +587,18 @@ public class GameManager : MonoBehaviour {
 		Model.inst.roundOver();
 		UIManager.inst.gameScreen.onRoundOver ();
 
-        Stats.inst.sendUnityCustomEvent("round_completed", new Dictionary<string, object> {
-            {"score", Model.inst.score},
-            {"perfect_mathces", Model.inst.perfectMatches},
-            {"platform_gains", Model.inst.platformGainsOnRound},
-			{"duration", (int)Model.inst.duration},
-			{"revive_used", Model.inst.reviveUsed}
+        Stats.inst.sendUnityCustomEvent(Stats.ROUND_COMPLETED, new Dictionary<string, object> {
+            {Stats.SCORE, Model.inst.score},
+            {Stats.PERFECT_MATHCES, Model.inst.perfectMatches},
+            {Stats.PLATFORM_GAINS, Model.inst.platformGainsOnRound},
+			{Stats.DURATION, (int)Model.inst.duration},
+			{Stats.REVIVE_USED, Model.inst.reviveUsed}
         });
 
 		if (Model.inst.score == Model.inst.bestScore) {
-			Stats.inst.sendUnityCustomEvent ("high_scored", new Dictionary<string, object> {
-				{"best_score", Model.inst.bestScore},
-				{"revive_used", Model.inst.reviveUsed}
+			Stats.inst.sendUnityCustomEvent (Stats.HIGH_SCORED, new Dictionary<string, object> {
+				{Stats.BEST_SCORE, Model.inst.bestScore},
+				{Stats.REVIVE_USED, Model.inst.reviveUsed}
 			});
 		}
 
@@ -670,8 +670,8 @@ public class GameManager : MonoBehaviour {
 		}
 
 		if (Ads.inst.lastInvokedRewardType != RewardType.None) {
-			Stats.inst.sendUnityCustomEvent ("rv_complete", new Dictionary<string, object> {
-				{"type", Ads.inst.lastInvokedRewardType.ToString()}
+			Stats.inst.sendUnityCustomEvent (Stats.RV_COMPLETE, new Dictionary<string, object> {
+				{Stats.TYPE, Ads.inst.lastInvokedRewardType.ToString()}
 			});
 		}
 	}
@@ -734,8 +734,8 @@ public class GameManager : MonoBehaviour {
 
 		if (!Tutorial.inst.stepCompleted (Tutorial.STEP_FINISH_PRELOADER)) {
 			Tutorial.inst.setStep (Tutorial.STEP_FINISH_PRELOADER, true);
-			Stats.inst.sendUnityCustomEvent ("tutor_step", new Dictionary<string, object>() {
-				{"step", Tutorial.STEP_FINISH_PRELOADER}
+			Stats.inst.sendUnityCustomEvent (Stats.TUTOR_STEP, new Dictionary<string, object>() {
+				{Stats.STEP, Tutorial.STEP_FINISH_PRELOADER}
 			});
 		}
 	}

@@ -249,7 +249,7 @@ public class GameScreen : MonoBehaviour, ui.ILocalizible
 		{
 			Tutorial.inst.setStep(Tutorial.STEP_GAIN_2);
 
-			Stats.inst.sendUnityCustomEvent("tutor_step", new Dictionary<string, object>() { { "step", Tutorial.STEP_GAIN_2 } });
+			Stats.inst.sendUnityCustomEvent(Stats.TUTOR_STEP, new Dictionary<string, object>() { { Stats.STEP, Tutorial.STEP_GAIN_2 } });
 		}
 
 		updateScores();
@@ -298,21 +298,21 @@ public class GameScreen : MonoBehaviour, ui.ILocalizible
 				text = Localization.inst.getText("perfect_tip");
 				Tutorial.inst.setStep(Tutorial.STEP_PERFECT);
 
-				Stats.inst.sendUnityCustomEvent("tutor_step", new Dictionary<string, object>() { { "step", "split_perfect" }, { "exact_step", Tutorial.STEP_PERFECT } });
+				Stats.inst.sendUnityCustomEvent(Stats.TUTOR_STEP, new Dictionary<string, object>() { { Stats.STEP, "split_perfect" }, { Stats.EXACT_STEP, Tutorial.STEP_PERFECT } });
 			} 
 			else if (!Tutorial.inst.stepCompleted(Tutorial.STEP_GAIN) && (Model.inst.perfectMatchesInARow >= Config.inst.PERFECT_MATCHES_TO_GAIN))
 			{
 				text = Localization.inst.getText("tutor_gain").Replace("{x}", Config.inst.PERFECT_MATCHES_TO_GAIN.ToString());
 				Tutorial.inst.setStep(Tutorial.STEP_GAIN);
 
-				Stats.inst.sendUnityCustomEvent("tutor_step", new Dictionary<string, object>() { { "step", Tutorial.STEP_GAIN } });
+				Stats.inst.sendUnityCustomEvent(Stats.TUTOR_STEP, new Dictionary<string, object>() { { Stats.STEP, Tutorial.STEP_GAIN } });
 			}
 		}
 		else if (!Tutorial.inst.stepCompleted(Tutorial.STEP_SPLIT))
 		{
 			Tutorial.inst.setStep(Tutorial.STEP_SPLIT);
 
-			Stats.inst.sendUnityCustomEvent("tutor_step", new Dictionary<string, object>() { { "step", "split_perfect" }, { "exact_step", Tutorial.STEP_SPLIT } });
+			Stats.inst.sendUnityCustomEvent(Stats.TUTOR_STEP, new Dictionary<string, object>() { { Stats.STEP, "split_perfect" }, { Stats.EXACT_STEP, Tutorial.STEP_SPLIT } });
 		}
 
 		if (!string.IsNullOrEmpty(text))
@@ -335,7 +335,7 @@ public class GameScreen : MonoBehaviour, ui.ILocalizible
 		{
 			Tutorial.inst.setStep(Tutorial.STEP_START);
 
-			Stats.inst.sendUnityCustomEvent("tutor_step", new Dictionary<string, object>() { { "step", Tutorial.STEP_START } });
+			Stats.inst.sendUnityCustomEvent(Stats.TUTOR_STEP, new Dictionary<string, object>() { { Stats.STEP, Tutorial.STEP_START } });
 
 			scoresText.gameObject.SetActive(true);
 		}
@@ -375,7 +375,7 @@ public class GameScreen : MonoBehaviour, ui.ILocalizible
 		UIManager.inst.shopScreen.show();
 		hideShopTutor();
 
-		Stats.inst.sendUnityCustomEvent("button_click", new Dictionary<string, object>() { { "button", "shop" } });
+		Stats.inst.sendUnityCustomEvent(Stats.BUTTON_CLICK, new Dictionary<string, object>() { { Stats.BUTTON, Stats.SHOP } });
 	}
 
 	public void onSettingsButtonClicked()
@@ -384,7 +384,7 @@ public class GameScreen : MonoBehaviour, ui.ILocalizible
 
 		UIManager.inst.settingsScreen.show();
 
-		Stats.inst.sendUnityCustomEvent("button_click", new Dictionary<string, object>() { { "button", "settings" } });
+		Stats.inst.sendUnityCustomEvent(Stats.BUTTON_CLICK, new Dictionary<string, object>() { { Stats.BUTTON, Stats.SETTINGS } });
 	}
 
 	public void onShareButtonClicked()
@@ -394,7 +394,7 @@ public class GameScreen : MonoBehaviour, ui.ILocalizible
 		prepareUIForScreenShot(false);
 		StartCoroutine(CRcaptureScreenshot());
 
-		Stats.inst.sendUnityCustomEvent("button_click", new Dictionary<string, object>() { { "button", "share" } });
+		Stats.inst.sendUnityCustomEvent(Stats.BUTTON_CLICK, new Dictionary<string, object>() { { Stats.BUTTON, Stats.SHARE } });
 	}
 
 	IEnumerator CRcaptureScreenshot()
@@ -487,7 +487,7 @@ public class GameScreen : MonoBehaviour, ui.ILocalizible
 
 		servicesButtonsWrapped = !servicesButtonsWrapped;
 
-		Stats.inst.sendUnityCustomEvent("button_click", new Dictionary<string, object>() { { "button", "trophy_button" } });
+		Stats.inst.sendUnityCustomEvent(Stats.BUTTON_CLICK, new Dictionary<string, object>() { { Stats.BUTTON, Stats.TROPHY_BUTTON } });
 
 		if (DateTime.Now <= cheatActualDate && Config.inst.CHEAT_ACTIVATED)
 		{
@@ -575,7 +575,7 @@ public class GameScreen : MonoBehaviour, ui.ILocalizible
 			PopupMessage.show(Localization.inst.getText("no_connection"));
 		}
 
-		Stats.inst.sendUnityCustomEvent("button_click", new Dictionary<string, object>() { { "button", "leaderboard" } });
+		Stats.inst.sendUnityCustomEvent(Stats.BUTTON_CLICK, new Dictionary<string, object>() { { Stats.BUTTON, Stats.LEADERBOARD } });
 	}
 
 	public void onAchievementsClicked()
@@ -614,7 +614,7 @@ public class GameScreen : MonoBehaviour, ui.ILocalizible
 			PopupMessage.show(Localization.inst.getText("no_connection"));
 		}
 
-		Stats.inst.sendUnityCustomEvent("button_click", new Dictionary<string, object>() { { "button", "achievements" } });
+		Stats.inst.sendUnityCustomEvent(Stats.BUTTON_CLICK, new Dictionary<string, object>() { { Stats.BUTTON, Stats.ACHIEVEMENTS } });
 	}
 
 	public void onRateButtonClicked()
@@ -625,7 +625,7 @@ public class GameScreen : MonoBehaviour, ui.ILocalizible
 
 		Application.OpenURL(url);
 
-		Stats.inst.sendUnityCustomEvent("button_click", new Dictionary<string, object>() { { "button", "rate" } });
+		Stats.inst.sendUnityCustomEvent(Stats.BUTTON_CLICK, new Dictionary<string, object>() { { Stats.BUTTON, Stats.RATE } });
 	}
 
 	public void showShopTutor()

@@ -173,7 +173,7 @@ public class GiftButton : MonoBehaviour
         if (isInteractable)
         {
             if (!isFakeClick)
-                Stats.inst.sendUnityCustomEvent("button_click", new Dictionary<string, object>() { { "button", "gift" } });
+                Stats.inst.sendUnityCustomEvent(Stats.BUTTON_CLICK, new Dictionary<string, object>() { { Stats.BUTTON, Stats.GIFT_BUTTON } });
 
             long giftTimeLeft = Model.inst.getFreeGiftTimeLeft();
             if (giftTimeLeft > 0)
@@ -200,7 +200,7 @@ public class GiftButton : MonoBehaviour
                     additionalDoubleReward = Config.inst.GIFT_REWARD;
 
                 UIManager.inst.rewardMessage.show(Config.inst.GIFT_REWARD, null, Localization.inst.getText("gift_reward_message", SystemLanguage.Unknown), null, additionalDoubleReward);
-                Stats.inst.sendUnityCustomEvent("gift_claim", new Dictionary<string, object>());
+                Stats.inst.sendUnityCustomEvent(Stats.GIFT_CLAIM, new Dictionary<string, object>());
             }
         }
     }
@@ -216,7 +216,7 @@ public class GiftButton : MonoBehaviour
             Model.inst.getFreeGiftTimeLeft() > 0)
         {
             Tutorial.inst.setStep(Tutorial.STEP_GIFT_TUTOR, true);
-            Stats.inst.sendUnityCustomEvent("tutor_step", new Dictionary<string, object>() { { "step", Tutorial.STEP_GIFT_TUTOR } });
+            Stats.inst.sendUnityCustomEvent(Stats.TUTOR_STEP, new Dictionary<string, object>() { { Stats.STEP, Tutorial.STEP_GIFT_TUTOR } });
             showTutorArrow();
         }
     }

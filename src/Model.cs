@@ -422,7 +422,7 @@ public class Model
 			if (tutorStep != null)
 			{
 				Tutorial.inst.setStep(tutorStep, true);
-				Stats.inst.sendUnityCustomEvent("tutor_step", new Dictionary<string, object>(){{ "step", tutorStep }});
+				Stats.inst.sendUnityCustomEvent(Stats.TUTOR_STEP, new Dictionary<string, object>(){{ Stats.STEP, tutorStep }});
 			}
 
 			saveData();

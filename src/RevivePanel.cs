@@ -37,7 +37,7 @@ public class RevivePanel : MonoBehaviour
         else
             GetComponent<RectTransform>().anchoredPosition = initialPosition;
 
-        Stats.inst.sendUnityCustomEvent("rv_show", new Dictionary<string, object>() { { "type", RewardType.Revive.ToString() } });
+        Stats.inst.sendUnityCustomEvent(Stats.RV_SHOW, new Dictionary<string, object>() { { Stats.TYPE, RewardType.Revive.ToString() } });
 
         // The countdown restarts from the configured length on every show.
         secondsLeft = Config.inst.REVIVE_TIMER_SECONDS;
@@ -98,7 +98,7 @@ public class RevivePanel : MonoBehaviour
             hide(true);
             GameManager.inst.enableUI(false);
             Ads.inst.show(AdType.Rewarded, RewardType.Revive);
-            Stats.inst.sendUnityCustomEvent("rv_click", new Dictionary<string, object>() { { "type", RewardType.Revive.ToString() } });
+            Stats.inst.sendUnityCustomEvent(Stats.RV_CLICK, new Dictionary<string, object>() { { Stats.TYPE, RewardType.Revive.ToString() } });
         }
     }
 }

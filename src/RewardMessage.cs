@@ -52,7 +52,7 @@ public class RewardMessage : Dialog
             moreCrystalsBtn.gameObject.SetActive(true);
             oneMoreText.gameObject.SetActive(true);
             okBtn.gameObject.SetActive(false);
-            Stats.inst.sendUnityCustomEvent("rv_show", new Dictionary<string, object>() { { "type", RewardType.DoubleGift.ToString() } });
+            Stats.inst.sendUnityCustomEvent(Stats.RV_SHOW, new Dictionary<string, object>() { { Stats.TYPE, RewardType.DoubleGift.ToString() } });
         }
         else
         {
@@ -74,7 +74,7 @@ public class RewardMessage : Dialog
         UIManager.inst.gameScreen.updateCurrencyTab(true);
         hide();
         Ads.inst.show(AdType.Rewarded, RewardType.DoubleGift);
-        Stats.inst.sendUnityCustomEvent("rv_click", new Dictionary<string, object>() { { "type", RewardType.DoubleGift.ToString() } });
+        Stats.inst.sendUnityCustomEvent(Stats.RV_CLICK, new Dictionary<string, object>() { { Stats.TYPE, RewardType.DoubleGift.ToString() } });
     }
 
     public override void onBackButtonPressed()

@@ -34,7 +34,7 @@ public class RewardedVideoPanel : MonoBehaviour
         else
             GetComponent<RectTransform>().anchoredPosition = initialPosition;
 
-        Stats.inst.sendUnityCustomEvent("rv_show", new Dictionary<string, object>() { { "type", RewardType.Coins.ToString() } });
+        Stats.inst.sendUnityCustomEvent(Stats.RV_SHOW, new Dictionary<string, object>() { { Stats.TYPE, RewardType.Coins.ToString() } });
     }
 
     public void hide(bool animated = true)
@@ -65,7 +65,7 @@ public class RewardedVideoPanel : MonoBehaviour
         {
             hide(true);
             Ads.inst.show(AdType.Rewarded, RewardType.Coins);
-            Stats.inst.sendUnityCustomEvent("rv_click", new Dictionary<string, object>() { { "type", RewardType.Coins.ToString() } });
+            Stats.inst.sendUnityCustomEvent(Stats.RV_CLICK, new Dictionary<string, object>() { { Stats.TYPE, RewardType.Coins.ToString() } });
         }
     }
 }

@@ -113,7 +113,7 @@ public class SettingsScreen : Dialog, ui.ILocalizible {
             Purchaser.inst.RestorePurchases();
         }
 
-		Stats.inst.sendUnityCustomEvent("button_click", new System.Collections.Generic.Dictionary<string, object>() { { "button", "restore_purchases" } });
+		Stats.inst.sendUnityCustomEvent(Stats.BUTTON_CLICK, new System.Collections.Generic.Dictionary<string, object>() { { Stats.BUTTON, Stats.RESTORE_PURCHASES } });
     }
 
     private void updateLog() {
@@ -142,7 +142,7 @@ public class SettingsScreen : Dialog, ui.ILocalizible {
         Model.inst.switchSound();
         updateSoundButton();
 
-		Stats.inst.sendUnityCustomEvent("button_click", new System.Collections.Generic.Dictionary<string, object>() { { "button", "sound" }, { "state", Model.inst.soundOn } });
+		Stats.inst.sendUnityCustomEvent(Stats.BUTTON_CLICK, new System.Collections.Generic.Dictionary<string, object>() { { Stats.BUTTON, Stats.SOUND }, { Stats.STATE, Model.inst.soundOn } });
     }
 
     private void updateSoundButton() {
@@ -154,7 +154,7 @@ public class SettingsScreen : Dialog, ui.ILocalizible {
         Model.inst.switchMusic();        
         updateMusicButton();
 
-		Stats.inst.sendUnityCustomEvent("button_click", new System.Collections.Generic.Dictionary<string, object>() { { "button", "music" }, { "state", Model.inst.musicOn } });
+		Stats.inst.sendUnityCustomEvent(Stats.BUTTON_CLICK, new System.Collections.Generic.Dictionary<string, object>() { { Stats.BUTTON, Stats.MUSIC }, { Stats.STATE, Model.inst.musicOn } });
 
         if (Model.inst.musicOn) {
             SoundManager.inst.playMusic();
@@ -170,7 +170,7 @@ public class SettingsScreen : Dialog, ui.ILocalizible {
 
     public void onServicesButtonClicked() {
         Model.inst.switchGameServices();
-		Stats.inst.sendUnityCustomEvent("button_click", new System.Collections.Generic.Dictionary<string, object>() { { "button", "game_services" }, { "state", Model.inst.gameServicesOn } });
+		Stats.inst.sendUnityCustomEvent(Stats.BUTTON_CLICK, new System.Collections.Generic.Dictionary<string, object>() { { Stats.BUTTON, Stats.GAME_SERVICES }, { Stats.STATE, Model.inst.gameServicesOn } });
         if (Model.inst.gameServicesOn) {
             if (Application.internetReachability != NetworkReachability.NotReachable) {
                 GameServices.inst.init();
@@ -203,7 +203,7 @@ public class SettingsScreen : Dialog, ui.ILocalizible {
         Model.inst.selectLanguage(target.language);
         UIManager.inst.onLocalizationChanged();
 
-		Stats.inst.sendUnityCustomEvent("button_click", new System.Collections.Generic.Dictionary<string, object>() { { "button", "language_button" }, { "language_id", target.language.ToString() } });
+		Stats.inst.sendUnityCustomEvent(Stats.BUTTON_CLICK, new System.Collections.Generic.Dictionary<string, object>() { { Stats.BUTTON, Stats.LANGUAGE_BUTTON }, { Stats.LANGUAGE_ID, target.language.ToString() } });
     }
 
     private void updateNoAdsButton() {
@@ -234,7 +234,7 @@ public class SettingsScreen : Dialog, ui.ILocalizible {
             Ads.inst.hide(AdType.Banner);
         }
 
-        Stats.inst.sendUnityCustomEvent("no_ads_clicked", new System.Collections.Generic.Dictionary<string, object>());
+        Stats.inst.sendUnityCustomEvent(Stats.NO_ADS_CLICKED, new System.Collections.Generic.Dictionary<string, object>());
     }
 
     public void onNoAdsPurchased() {

@@ -188,7 +188,7 @@ public class ShopScreen : Dialog, ui.ILocalizible {
             if (target.data.unlocked) {
                 selectShopItem(target);
                 if (!isFakeClick) {
-					Stats.inst.sendUnityCustomEvent("skin_selected", new System.Collections.Generic.Dictionary<string, object>() { { "type", target.data.type == ShopItemType.Platform ? "platform" : "ball" }, { "skin_id", target.data.id } });
+					Stats.inst.sendUnityCustomEvent(Stats.SKIN_SELECTED, new System.Collections.Generic.Dictionary<string, object>() { { Stats.TYPE, target.data.type == ShopItemType.Platform ? Stats.PLATFORM : Stats.BALL }, { Stats.SKIN_ID, target.data.id } });
                 }
             } else {
                 if (Model.inst.money >= target.data.price) {
@@ -206,7 +206,7 @@ public class ShopScreen : Dialog, ui.ILocalizible {
 
                     SoundManager.inst.play("ruby_spend", 1f);
 
-					Stats.inst.sendUnityCustomEvent("skin_unlocked", new System.Collections.Generic.Dictionary<string, object>() { { "type", target.data.type == ShopItemType.Platform ? "platform" : "ball" }, { "skin_id", target.data.id } });
+					Stats.inst.sendUnityCustomEvent(Stats.SKIN_UNLOCKED, new System.Collections.Generic.Dictionary<string, object>() { { Stats.TYPE, target.data.type == ShopItemType.Platform ? Stats.PLATFORM : Stats.BALL }, { Stats.SKIN_ID, target.data.id } });
                 } else {
                     if (!PopupMessage.isBusy) {
                         PopupMessage.show(Localization.inst.getText("not_enough"));
@@ -414,7 +414,7 @@ public class ShopScreen : Dialog, ui.ILocalizible {
         string step = type == ShopItemType.Sphere ? Tutorial.STEP_BALL_SKIN_TIER1 : Tutorial.STEP_PLATFORM_SKIN_TIER1;
         if (!Tutorial.inst.stepCompleted(step)) {
             Tutorial.inst.setStep(step, true);
-			Stats.inst.sendUnityCustomEvent("tutor_step", new System.Collections.Generic.Dictionary<string, object>() { { "step", step } });
+			Stats.inst.sendUnityCustomEvent(Stats.TUTOR_STEP, new System.Collections.Generic.Dictionary<string, object>() { { Stats.STEP, step } });
         }
 
         return shopItem;

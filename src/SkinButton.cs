@@ -68,7 +68,7 @@ public class SkinButton : MonoBehaviour {
         if (exclamation.activeSelf && !Tutorial.inst.stepCompleted(tutorKey)) {
             showTutorArrow();
             Tutorial.inst.setStep(tutorKey);
-            Stats.inst.sendUnityCustomEvent("tutor_step", new Dictionary<string, object>() { { "step", tutorKey } });
+            Stats.inst.sendUnityCustomEvent(Stats.TUTOR_STEP, new Dictionary<string, object>() { { Stats.STEP, tutorKey } });
         }
     }
 
@@ -153,7 +153,7 @@ public class SkinButton : MonoBehaviour {
             return;
         }
 
-        Stats.inst.sendUnityCustomEvent("button_click", new Dictionary<string, object>() { { "button", "ball_skin_button" } });
+        Stats.inst.sendUnityCustomEvent(Stats.BUTTON_CLICK, new Dictionary<string, object>() { { Stats.BUTTON, Stats.BALL_SKIN_BUTTON } });
 
         int money = Model.inst.money;
         ShopItemData item = Model.inst.getRandomLockedShopItem(ShopItemType.Sphere);

@@ -70,9 +70,9 @@ namespace ui
         {
             if (isInteractable)
             {
-                Stats.inst.sendUnityCustomEvent("button_click", new Dictionary<string, object>()
+                Stats.inst.sendUnityCustomEvent(Stats.BUTTON_CLICK, new Dictionary<string, object>()
                 {
-                    { "button", "platform_skin_button" },
+                    { Stats.BUTTON, Stats.PLATFORM_SKIN_BUTTON },
                 });
 
                 int money = Model.inst.money;
