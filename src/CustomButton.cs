@@ -31,7 +31,7 @@ public class CustomButton:MonoBehaviour, IPointerClickHandler, IPointerDownHandl
 			transform.localScale = initialScale;
 		}
 		if (useDefaultSound){
-			SoundManager.inst.play("click", 1f);
+			SoundManager.inst.play(SoundManager.CLICK, 1f);
 		}
 		
 	}

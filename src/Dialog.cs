@@ -19,14 +19,14 @@ public class Dialog:MonoBehaviour, IPointerClickHandler{
 	public virtual void show(){
 		canvas.gameObject.SetActive(true);
 		gameObject.SetActive(true);
-		SoundManager.inst.play("dialog_open", 1f);
+		SoundManager.inst.play(SoundManager.DIALOG_OPEN, 1f);
         UIManager.inst.showBannerFade();
 		playAnimation(true);
 	}
 
     public virtual void hide() {
         if (UIManager.inst.isInitialized) {
-			SoundManager.inst.play("dialog_close", 1f);
+			SoundManager.inst.play(SoundManager.DIALOG_CLOSE, 1f);
         }
 		playAnimation(false);
     }

@@ -525,11 +525,11 @@ public class GameManager : MonoBehaviour {
 
 		if (Model.inst.bestScore > Model.inst.oldBestScore) {
 			LeanTween.delayedCall (sphereShell, sphereTime / 2 + 2 * delayPreAfter / 5, () => {
-				SoundManager.inst.play ("round_over_positive");
+				SoundManager.inst.play (SoundManager.ROUND_OVER_POSITIVE);
 			});
 		} else {
 			LeanTween.delayedCall (sphereShell, sphereTime / 2 + 2 * delayPreAfter / 5, () => {
-				SoundManager.inst.play ("round_over");
+				SoundManager.inst.play (SoundManager.ROUND_OVER);
 			});
 		}
 		

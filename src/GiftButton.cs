@@ -184,7 +184,7 @@ public class GiftButton : MonoBehaviour
                 {
                     string message = Localization.inst.getText("free_gift_popup", SystemLanguage.Unknown) + " " + Model.inst.formatStringForTimer(giftTimeLeft);
                     PopupMessage.show(message, -50);
-                    SoundManager.inst.play("click");
+                    SoundManager.inst.play(SoundManager.CLICK);
                 }
             }
             else

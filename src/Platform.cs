@@ -89,7 +89,7 @@ public class Platform:MonoBehaviour{
 			rubyConsumptionEffect.transform.SetParent(transform, false);
 			rubyConsumptionEffect.transform.localScale = new Vector3(transform.localScale.y, transform.localScale.y, transform.localScale.y) * 1.5f;
 			rubyConsumptionEffect.GetComponent<RubyConsumptionEffect>().play();
-			SoundManager.inst.play("ruby_consumption", 1f);
+			SoundManager.inst.play(SoundManager.RUBY_CONSUMPTION, 1f);
 			hideRuby();
 		}
 	}

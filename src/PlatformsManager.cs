@@ -293,7 +293,7 @@ public class PlatformsManager : MonoBehaviour {
 				createdPiece.transform.localScale = sliceScale;
 				SoundManager.inst.playSimpleMatch();
 				if(looseSound) {
-					SoundManager.inst.play("chop_loose");
+					SoundManager.inst.play(SoundManager.CHOP_LOOSE);
 				}
 			} else {
 				Model.inst.perfectMatches++;

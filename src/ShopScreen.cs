@@ -204,7 +204,7 @@ public class ShopScreen : Dialog, ui.ILocalizible {
                         selectShopItem(target);
                     }
 
-                    SoundManager.inst.play("ruby_spend", 1f);
+                    SoundManager.inst.play(SoundManager.RUBY_SPEND, 1f);
 
 					Stats.inst.sendUnityCustomEvent(Stats.SKIN_UNLOCKED, new System.Collections.Generic.Dictionary<string, object>() { { Stats.TYPE, target.data.type == ShopItemType.Platform ? Stats.PLATFORM : Stats.BALL }, { Stats.SKIN_ID, target.data.id } });
                 } else {
@@ -212,7 +212,7 @@ public class ShopScreen : Dialog, ui.ILocalizible {
                         PopupMessage.show(Localization.inst.getText("not_enough"));
                     }
 
-                    SoundManager.inst.play("ruby_not_enough", 1f);
+                    SoundManager.inst.play(SoundManager.RUBY_NOT_ENOUGH, 1f);
                 }
                 updateCurrencyTab(true);
             }

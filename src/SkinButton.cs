@@ -163,7 +163,7 @@ public class SkinButton : MonoBehaviour {
         if (money < item.price) {
             string msg = Localization.inst.getText("not_enough");
             PopupMessage.show(msg);
-            SoundManager.inst.play("ruby_not_enough");
+            SoundManager.inst.play(SoundManager.RUBY_NOT_ENOUGH);
             UIManager.inst.gameScreen.updateCurrencyTab(true);
         } else {
             GameManager.inst.unlockRandomSkin(ShopItemType.Sphere);

@@ -84,7 +84,7 @@ namespace ui
                 {
                     string message = Localization.inst.getText("not_enough", SystemLanguage.Unknown);
                     PopupMessage.show(message, -75);
-                    SoundManager.inst.play("ruby_not_enough");
+                    SoundManager.inst.play(SoundManager.RUBY_NOT_ENOUGH);
                     UIManager.inst.gameScreen.updateCurrencyTab(true);
                 }
                 else
