@@ -91,8 +91,8 @@ public class GameManager : MonoBehaviour {
 	void restart() {
 		Model.inst.resetRound ();
 			
-		initialPlatform.GetComponent<Platform>().direction = Random.value > 0.5f ? "horisontal" : "vertical";
-		initialPlatform.GetComponent<Platform>().side = Random.value > 0.5f ? -1 : 1;
+		initialPlatform.GetComponent<Platform>().direction = Random.value > 0.5f ? Platform.DIRECTION_HORISONTAL : Platform.DIRECTION_VERTICAL;
+		initialPlatform.GetComponent<Platform>().side = Random.value > 0.5f ? Platform.SIDE_NEGATIVE : Platform.SIDE_POSITIVE;
 
 		updateSkins (Model.inst.gamesPlayedOnSession == 0);
 
@@ -381,7 +381,7 @@ public class GameManager : MonoBehaviour {
 
 		Vector3 nextPos = freezedPlatformBeforeLast.transform.localPosition;
 
-		if (platform.direction != "vertical") {
+		if (platform.direction != Platform.DIRECTION_VERTICAL) {
 			nextPos.z += platform.side * missedPlatformSize.z;
 		} else {
 			nextPos.x += platform.side * missedPlatformSize.x;
@@ -453,7 +453,7 @@ public class GameManager : MonoBehaviour {
 
 			Vector3 nextPos = freezedPlatformBeforeLast.transform.localPosition;
 
-			if (platform.direction != "vertical") {
+			if (platform.direction != Platform.DIRECTION_VERTICAL) {
 				nextPos.z += platform.side * missedPlatformSize.z;
 			} else {
 				nextPos.x += platform.side * missedPlatformSize.x;

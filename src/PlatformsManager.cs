@@ -105,7 +105,7 @@ public class PlatformsManager : MonoBehaviour {
         Vector3 newPlatformPos = new Vector3(targetPlatformPosition.x, targetPlatformPosition.y + addY, targetPlatformPosition.z);
         Vector3 perfectPlatformPos = new Vector3(targetPlatformPosition.x, targetPlatformPosition.y + addY, targetPlatformPosition.z);
 
-		if (newPlatformScript.direction != "vertical") {
+		if (newPlatformScript.direction != Platform.DIRECTION_VERTICAL) {
 			newPlatformPos.x = targetPlatformPosition.x + animationArea / 2;
 			newPlatformPos.z = targetPlatformPosition.z + newPlatformScript.side * (newPlatformScale.z - overlap * newPlatformScale.z);
 			perfectPlatformPos.z = newPlatformPos.z;
@@ -161,7 +161,7 @@ public class PlatformsManager : MonoBehaviour {
 			perfectMatchScale *= 2f;
 		}
 
-		if(currentPlatformScript.direction == "horisontal") {
+		if(currentPlatformScript.direction == Platform.DIRECTION_HORISONTAL) {
 			difference = oldPosition.x - targetPlatformPos.x;
 			// perfect hit
 			if (System.Math.Abs(difference) <= Config.inst.PERFECT_MOVE_SIZE) {
@@ -352,8 +352,8 @@ public class PlatformsManager : MonoBehaviour {
 
 	public void manageSpawnDirection(ref Platform platformScript, ref Platform lastPlatformScript) {
 		if(!Tutorial.inst.stepCompleted(Tutorial.STEP_START)) {
-			platformScript.direction = "vertical";
-			platformScript.side = 1;
+			platformScript.direction = Platform.DIRECTION_VERTICAL;
+			platformScript.side = Platform.SIDE_POSITIVE;
 		} else if(Model.inst.stepsInDerictionLeft == 0) {
 			switch(Model.inst.currentPattern) {
 				case "spiral_free":
@@ -363,23 +363,23 @@ public class PlatformsManager : MonoBehaviour {
 				} else if(Model.inst.currentPattern == "spiral_small") {
 					Model.inst.stepsInDerictionLeft = 3;
 				}
-				if(lastPlatformScript.direction == "horisontal") {
-					platformScript.direction = "vertical";
+				if(lastPlatformScript.direction == Platform.DIRECTION_HORISONTAL) {
+					platformScript.direction = Platform.DIRECTION_VERTICAL;
 					platformScript.side = lastPlatformScript.side;
 				} else {
-					platformScript.direction = "horisontal";
-					platformScript.side = lastPlatformScript.side == -1 ? 1 : -1;
+					platformScript.direction = Platform.DIRECTION_HORISONTAL;
+					platformScript.side = lastPlatformScript.side == Platform.SIDE_NEGATIVE ? Platform.SIDE_POSITIVE : Platform.SIDE_NEGATIVE;
 				}
 				break;
 				case "random":
 				Model.inst.stepsInDerictionLeft = getGaussianRandom(2, 6);
-				platformScript.direction = (lastPlatformScript.direction == "horisontal") ? "vertical" : "horisontal";
-				platformScript.side = (Random.value > 0.5f) ? 1 : -1;
+				platformScript.direction = (lastPlatformScript.direction == Platform.DIRECTION_HORISONTAL) ? Platform.DIRECTION_VERTICAL : Platform.DIRECTION_HORISONTAL;
+				platformScript.side = (Random.value > 0.5f) ? Platform.SIDE_POSITIVE : Platform.SIDE_NEGATIVE;
 				break;
 				case "stair_back":
 				Model.inst.stepsInDerictionLeft = Random.Range(1, 5);
-				platformScript.direction = (lastPlatformScript.direction == "horisontal") ? "vertical" : "horisontal";
-				platformScript.side = 1;
+				platformScript.direction = (lastPlatformScript.direction == Platform.DIRECTION_HORISONTAL) ? Platform.DIRECTION_VERTICAL : Platform.DIRECTION_HORISONTAL;
+				platformScript.side = Platform.SIDE_POSITIVE;
 				break;
 			}
 		} else {
