@@ -66,7 +66,7 @@ public class Platform:MonoBehaviour{
 	}
 
 	public void spawnRuby(){
-		ruby = ObjectsPool.inst.getObject("ruby");
+		ruby = ObjectsPool.inst.getObject(PlatformsManager.POOL_KEY_RUBY);
 		ruby.SetActive(true);
 		ruby.transform.localScale = GameManager.inst.platformsManager.rubyInitialScale
 										 * (transform.localScale.y / GameManager.inst.initialPlatform.transform.localScale.y)
@@ -85,7 +85,7 @@ public class Platform:MonoBehaviour{
 
 	public void checkAndConsumeRuby() {
 		if (ruby != null && ruby.activeSelf) {
-			var rubyConsumptionEffect = ObjectsPool.inst.getObject("ruby_effect");
+			var rubyConsumptionEffect = ObjectsPool.inst.getObject(PlatformsManager.POOL_KEY_RUBY_EFFECT);
 			rubyConsumptionEffect.transform.SetParent(transform, false);
 			rubyConsumptionEffect.transform.localScale = new Vector3(transform.localScale.y, transform.localScale.y, transform.localScale.y) * 1.5f;
 			rubyConsumptionEffect.GetComponent<RubyConsumptionEffect>().play();

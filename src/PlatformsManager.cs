@@ -356,11 +356,11 @@ public class PlatformsManager : MonoBehaviour {
 			platformScript.side = Platform.SIDE_POSITIVE;
 		} else if(Model.inst.stepsInDerictionLeft == 0) {
 			switch(Model.inst.currentPattern) {
-				case "spiral_free":
-				case "spiral_small":
-				if(Model.inst.currentPattern == "spiral_free") {
+				case SpawnPattern.SPIRAL_FREE:
+				case SpawnPattern.SPIRAL_SMALL:
+				if(Model.inst.currentPattern == SpawnPattern.SPIRAL_FREE) {
 					Model.inst.stepsInDerictionLeft = getGaussianRandom(3, 5);
-				} else if(Model.inst.currentPattern == "spiral_small") {
+				} else if(Model.inst.currentPattern == SpawnPattern.SPIRAL_SMALL) {
 					Model.inst.stepsInDerictionLeft = 3;
 				}
 				if(lastPlatformScript.direction == Platform.DIRECTION_HORISONTAL) {
@@ -371,12 +371,12 @@ public class PlatformsManager : MonoBehaviour {
 					platformScript.side = lastPlatformScript.side == Platform.SIDE_NEGATIVE ? Platform.SIDE_POSITIVE : Platform.SIDE_NEGATIVE;
 				}
 				break;
-				case "random":
+				case SpawnPattern.RANDOM:
 				Model.inst.stepsInDerictionLeft = getGaussianRandom(2, 6);
 				platformScript.direction = (lastPlatformScript.direction == Platform.DIRECTION_HORISONTAL) ? Platform.DIRECTION_VERTICAL : Platform.DIRECTION_HORISONTAL;
 				platformScript.side = (Random.value > 0.5f) ? Platform.SIDE_POSITIVE : Platform.SIDE_NEGATIVE;
 				break;
-				case "stair_back":
+				case SpawnPattern.STAIR_BACK:
 				Model.inst.stepsInDerictionLeft = Random.Range(1, 5);
 				platformScript.direction = (lastPlatformScript.direction == Platform.DIRECTION_HORISONTAL) ? Platform.DIRECTION_VERTICAL : Platform.DIRECTION_HORISONTAL;
 				platformScript.side = Platform.SIDE_POSITIVE;
