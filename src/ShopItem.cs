@@ -70,7 +70,7 @@ public class ShopItem : MonoBehaviour {
                 random.SetActive(false);
                 lockImage.SetActive(true);
                 currencyTab.gameObject.SetActive(true);
-                currencyTab.setValue(data.price, false, "{x}");
+                currencyTab.setValue(data.price, false, CurrencyTab.DEFAULT_PATTERN);
                 border.SetActive(false);
             }
 

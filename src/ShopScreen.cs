@@ -85,10 +85,10 @@ public class ShopScreen : Dialog, ui.ILocalizible {
                     }
                 }
 
-                if (item.data.id == "004") {
+                if (item.data.id == ShopItemData.DEF_PLATFORM_ID) {
                     defaultPlatformItem = item;
                 }
-                if (item.data.id == "000") {
+                if (item.data.id == ShopItemData.DEF_SPHERE_ID) {
                     defaultSphereItem = item;
                 }
 
@@ -111,7 +111,7 @@ public class ShopScreen : Dialog, ui.ILocalizible {
     }
 
     private void updateCurrencyTab(bool animated = false) {
-        currencyTab.setValue(Model.inst.money, animated, "{x}");
+        currencyTab.setValue(Model.inst.money, animated, CurrencyTab.DEFAULT_PATTERN);
     }
 
     private void updateSamplesView() {
