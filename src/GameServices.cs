@@ -54,15 +54,33 @@ public class GameServices : MonoBehaviour{
 		//if init has been called once, don't redifine arrays again
 		if (!initCalled) {
 			//update arrays to new local achivement keys for ios and android platforms
-			playedGamesAchievementsKeys = new string[5] {"Games Played 25","Games Played 50","Games Played 100","Games Played 500","Games Played 1000"};
+			playedGamesAchievementsKeys = new string[5] {
+				EM_GameServiceConstants.Achievement_Games_Played_25,
+				EM_GameServiceConstants.Achievement_Games_Played_50,
+				EM_GameServiceConstants.Achievement_Games_Played_100,
+				EM_GameServiceConstants.Achievement_Games_Played_500,
+				EM_GameServiceConstants.Achievement_Games_Played_1000
+			};
 			// Ascending order is required, since the update loops unlock everything below the
 			// first unmet threshold.
 			playedGamesAchievementsValues = new int[5] {25,50,100,500,1000};
 
-			stairsEnlargedAchievementsKeys = new string[5] {"Stairs Enlarged 50","Stairs Enlarged 125","Stairs Enlarged 250","Stairs Enlarged 750","Stairs Enlarged 1500"};
+			stairsEnlargedAchievementsKeys = new string[5] {
+				EM_GameServiceConstants.Achievement_Stairs_Enlarged_50,
+				EM_GameServiceConstants.Achievement_Stairs_Enlarged_125,
+				EM_GameServiceConstants.Achievement_Stairs_Enlarged_250,
+				EM_GameServiceConstants.Achievement_Stairs_Enlarged_750,
+				EM_GameServiceConstants.Achievement_Stairs_Enlarged_1500
+			};
 			stairsEnlargedAchievementsValues = new int[5] {50,125,250,750,1500};
 
-			rankAchievementsKeys = new string[5] {"Rank Advanced","Rank Pro","Rank Expert","Rank Master","Rank Legend"};
+			rankAchievementsKeys = new string[5] {
+				EM_GameServiceConstants.Achievement_Rank_Advanced,
+				EM_GameServiceConstants.Achievement_Rank_Pro,
+				EM_GameServiceConstants.Achievement_Rank_Expert,
+				EM_GameServiceConstants.Achievement_Rank_Master,
+				EM_GameServiceConstants.Achievement_Rank_Legend
+			};
 			// Compared with bestScore, so a best score of 150 unlocks Advanced, Pro and Expert.
 			rankAchievementsValues = new int[5] {70,100,150,200,300};
 		}
@@ -162,7 +180,7 @@ public class GameServices : MonoBehaviour{
 	//sending high score
 	public void sendScore(int value){
 		// The null completion callback means the outcome of the report is never observed here.
-		GameServiceManager.ReportScore (value, "High Scores", null);
+		GameServiceManager.ReportScore (value, EM_GameServiceConstants.Leaderboard_High_Scores, null);
 	}
 	
 
