@@ -605,15 +605,15 @@ public class GameManager : MonoBehaviour {
 		GameServices.inst.sendScore (Model.inst.bestScore);
 		GameServices.inst.updateAchievements ();
 
-		bool reviveIsShown = false;
+		bool rewardedVideoIsShown = false;
 		if (Model.inst.gamesPlayed == Config.inst.REWARDED_VIDEO_RESTRICTION || (Model.inst.gamesPlayed > Config.inst.REWARDED_VIDEO_RESTRICTION && Model.inst.adsWasNotShownCounter % Config.inst.REWARDED_AD_OFFER_FREQUENCY == 0)) {						
 			if (Config.inst.ADS_ENABLED && Model.inst.adsEnabled) {
 				UIManager.inst.gameScreen.rewardedVideoPanel.show (Config.inst.VIDEO_AD_REWARD, true);
-                reviveIsShown = true;
+                rewardedVideoIsShown = true;
 			}
 		}
         
-        if(!reviveIsShown) {
+        if(!rewardedVideoIsShown) {
             UIManager.inst.gameScreen.moveStartTextDown();
 		}
 		
